@@ -458,7 +458,7 @@ namespace Calleza
                 rect.X = asset_it.CurrentX;
                 rect.Y = asset_it.CurrentY;
                 rect.Width = (int)((asset_it.ObParams.Width * Core.ScaleX) - (0.3*asset_it.ObParams.Width*Core.ScaleX));
-                rect.Height = (int)(asset_it.ObParams.Height - (0.3 * asset_it.ObParams.Height)* Core.ScaleY);
+                rect.Height = (int)((asset_it.ObParams.Height * Core.ScaleY) - (0.3*asset_it.ObParams.Height*Core.ScaleY));
 
                 if(rect.Intersects(actorRec))
                 {
@@ -538,8 +538,7 @@ namespace Calleza
         }
 
         /// <summary>
-        /// True only when the computed top equals the player height, which is not the same as being
-        /// on the ground.
+        /// True when the computed top of the platform under the player equals the player's Y.
         /// </summary>
         public bool IsPlayerOnPlatform()
         {
@@ -556,7 +555,7 @@ namespace Calleza
                 }
             }
 
-            if (posY == (PlayerParams.Height * index))
+            if (posY == PlayerParams.PosY)
             {
                 isOnPlatfrom = true;
             }

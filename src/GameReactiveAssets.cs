@@ -61,6 +61,7 @@ namespace Calleza
 			CurrentX = (int)(ObParams.StartX * Core.ScaleX);
 			CurrentY = (int)(ObParams.StartY * Core.ScaleY);
 			isRight = ObParams.InitialLeftDirection ? false : true;
+			isTop = ObParams.InitialTopDirection;
 			if(ObParams.Images != null)
 			{
 				leftImages = new List<Texture2D>();
@@ -171,12 +172,11 @@ namespace Calleza
 			}
             if (InvisibleInitiated)
             {
-                // Unlike the life handler, the step here is scaled by Core.ScaleY, yet the limit
-                // below is scaled by ScaleX.
+                // Unlike the life handler, the step and the limit below are scaled by Core.ScaleY.
                 addedHeight += (int)(ObParams.Speed * Core.ScaleY);
                 CurrentY -= addedHeight;
 
-                if (addedHeight >= (int)(ObParams.MaxVirticleDisplacement * Core.ScaleX))
+                if (addedHeight >= (int)(ObParams.MaxVirticleDisplacement * Core.ScaleY))
                 {
                     // Points are awarded once, because Visible turns false and Level stops drawing
                     // it.
