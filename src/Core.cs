@@ -41,7 +41,7 @@ namespace Calleza
         private Rectangle playBounds;
         private Rectangle exitBounds;
         internal Screen screen = Screen.Loading;
-        private bool loadingShown;
+        private int loadingDraws;
         private Sound sound;
         private bool soundOn = true;
         private Menu menu;
@@ -145,7 +145,7 @@ namespace Calleza
         }
 
         /// <summary>
-        /// Runs once the loading screen has been drawn.
+        /// Runs once the loading screen is on screen.
         /// </summary>
         private void LoadGame()
         {
@@ -244,7 +244,8 @@ namespace Calleza
             switch (screen)
             {
                 case Screen.Loading:
-                    if (loadingShown)
+                    // The first frame can be drawn before the window is on screen.
+                    if (loadingDraws >= 2)
                     {
                         LoadGame();
                     }
@@ -372,7 +373,7 @@ namespace Calleza
                     spriteBatch.Begin();
                     spriteBatch.Draw(loadingScreen, fullScreen, Color.White);
                     spriteBatch.End();
-                    loadingShown = true;
+                    loadingDraws++;
                     break;
                 case Screen.Title:
                     spriteBatch.Begin();

@@ -35,6 +35,7 @@ namespace Calleza.Tests
             AdView banner = (AdView)bannerLayout.GetChildAt(0);
             Assert.Equal(settings.BannerId, banner.AdUnitId);
             Assert.NotNull(banner.Request);
+            Assert.Equal(Core.Screen.Loading, game.StartScreen);
             Assert.NotEqual(Core.Screen.Loading, game.Run(() => core.screen));
         }
 

@@ -35,6 +35,7 @@ namespace Calleza.Tests
 
         public Core Core { get; private set; }
         public FrameLayout Layout { get; private set; }
+        internal Core.Screen StartScreen { get; private set; }
         public SpriteBatch Batch { get; private set; }
         public string SavePath { get; private set; }
 
@@ -65,6 +66,7 @@ namespace Calleza.Tests
                 base.SetContentView(view);
                 fixture.Layout = (FrameLayout)view;
                 fixture.Core = (Core)((GameView)fixture.Layout.GetChildAt(0)).Game;
+                fixture.StartScreen = fixture.Core.screen;
                 fixture.Core.Components.Add(new Pump(fixture.Core, fixture.work));
                 fixture.attached.Set();
             }
