@@ -174,7 +174,7 @@ namespace Calleza
                         currnetImage = Running[curPos];
                         // The ground height is sampled under the middle of the sprite, not its
                         // left edge.
-                        int top = GetHeight((x + (currnetImage.Width / 2)));
+                        int top = GetHeight(x + (int)(currnetImage.Width * Core.ScaleX * actParams.MutiplicationFactor / 2));
                         if (tapEnable && isStarted)
                         {
                             // A jump rises for tapScope frames, then glides down at half speed for
@@ -291,9 +291,9 @@ namespace Calleza
                         PlatformParams nearestPlatformRight = GetNearestPlatformAtRight();
 
                         // Drop happens when a platform lies behind, nothing is under the scaled
-                        // middle, and the next platform's top is above the player's feet. This
+                        // middle, and a next platform's top is above the player's feet. This
                         // reads the previous frame's PosY and Height.
-                        if (nearestPlatformLeft != null && GetHeight(x + (int)(currnetImage.Width * Core.ScaleX * actParams.MutiplicationFactor / 2)) == 0 && (int)(nearestPlatformRight.StartY * Core.ScaleY) < (this.PlayerParams.PosY + this.PlayerParams.Height))
+                        if (nearestPlatformLeft != null && nearestPlatformRight != null && GetHeight(x + (int)(currnetImage.Width * Core.ScaleX * actParams.MutiplicationFactor / 2)) == 0 && (int)(nearestPlatformRight.StartY * Core.ScaleY) < (this.PlayerParams.PosY + this.PlayerParams.Height))
                         {
                             playerDropped = true;
                         }

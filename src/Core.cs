@@ -179,14 +179,10 @@ namespace Calleza
         }
 
         /// <summary>
-        /// Starts the level with this menu number; a number past the last level is ignored.
+        /// Starts the level with this menu number.
         /// </summary>
         internal void StartLevel(int number)
         {
-            if (number > Levels.Count)
-            {
-                return;
-            }
             levelNumber = number;
             levelScore = 0;
             paused = false;

@@ -327,9 +327,9 @@ namespace Calleza
                             // If nothing is subscribed, the tap on a level is ignored.
                             if (SelectedLevelEvent != null)
                             {
-                                // Locked levels are ignored. A tap raises the event only for
-                                // levels up to levelsToPlay.
-                                if (((menuIndex * 5) + 1) <= levelsToPlay)
+                                // Locked levels and empty slots are ignored. A tap raises the
+                                // event only for levels up to levelsToPlay and totLevels.
+                                if (((menuIndex * 5) + 1) <= levelsToPlay && ((menuIndex * 5) + 1) <= totLevels)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 1);
                                 }
@@ -342,7 +342,7 @@ namespace Calleza
                         {
                             if (SelectedLevelEvent != null)
                             {
-                                if (((menuIndex * 5) + 2) <= levelsToPlay)
+                                if (((menuIndex * 5) + 2) <= levelsToPlay && ((menuIndex * 5) + 2) <= totLevels)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 2);
                                 }
@@ -355,7 +355,7 @@ namespace Calleza
                         {
                             if (SelectedLevelEvent != null)
                             {
-                                if (((menuIndex * 5) + 3) <= levelsToPlay)
+                                if (((menuIndex * 5) + 3) <= levelsToPlay && ((menuIndex * 5) + 3) <= totLevels)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 3);
                                 }
@@ -368,7 +368,7 @@ namespace Calleza
                         {
                             if (SelectedLevelEvent != null)
                             {
-                                if (((menuIndex * 5) + 4) <= levelsToPlay)
+                                if (((menuIndex * 5) + 4) <= levelsToPlay && ((menuIndex * 5) + 4) <= totLevels)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 4);
                                 }
@@ -381,7 +381,7 @@ namespace Calleza
                         {
                             if (SelectedLevelEvent != null)
                             {
-                                if (((menuIndex * 5) + 5) <= levelsToPlay)
+                                if (((menuIndex * 5) + 5) <= levelsToPlay && ((menuIndex * 5) + 5) <= totLevels)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 5);
                                 }

@@ -61,6 +61,10 @@ namespace Calleza.Tests
         {
             Assert.Equal("finished", game.Run(() => Play(new Level(GameFixture.ReadLevel(1), core.Content), 1000, 600)));
             Assert.Equal("failed", game.Run(() => Play(new Level(GameFixture.ReadLevel(1), core.Content), 1000)));
+            // Running off the last platform before the end X falls out of the level.
+            LevelParams shortLast = GameFixture.ReadLevel(1);
+            shortLast.Platforms[1].Width = 300;
+            Assert.Equal("failed", game.Run(() => Play(new Level(shortLast, core.Content), 1000, 600)));
         }
 
         [Fact]

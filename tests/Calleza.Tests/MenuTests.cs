@@ -77,6 +77,9 @@ namespace Calleza.Tests
             // Page 2 holds level 6 alone: no forward arrow; back turns to page 1, where a second
             // back does nothing; forward returns to page 2.
             Assert.Equal(new[] { 6, 6, 1, 6 }, Taps(Slot(1), 1780, Slot(1), 135, 135, Slot(1), 1780, Slot(2), Slot(1)));
+            // With every level passed, the empty slots after the last level are ignored.
+            SavePassed(6);
+            Assert.Equal(new[] { 6 }, Taps(Slot(2), Slot(5), Slot(1)));
         }
     }
 }
