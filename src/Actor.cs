@@ -26,16 +26,16 @@ namespace Calleza
         private List<Texture2D> Running;
         private List<Texture2D> Jumping;
         private List<Texture2D> Falling;
-        private List<GameReactiveAssets> ObstacleParams;
+        private List<GameReactiveAssets> Obstacles;
         private Texture2D Stand;
 
         public event LevelFailed LevelFailedEvent;
         public event LevelFinished LevelFinishedEvent;
 
-        private int index = 1;
+        private int elevationFactor = 1;
         private bool tapEnable = false, startGame = false, firstTime = true;
         private int tapScope;
-        private Texture2D currnetImage;
+        private Texture2D currentImage;
         private int curPos = 0, frame = 0;
         private int x, y;
 
@@ -45,7 +45,7 @@ namespace Calleza
         bool playerDropped = false;
 
         bool isStarted = false, isOnStand = false, fallAfterJump = false;
-        int fallScore = 0;
+        int fallScope = 0;
 
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Calleza
             actParams = actorParams;
             platParams = platformParams;
             Content = contentManager;
-            ObstacleParams = obstacles;
+            Obstacles = obstacles;
             egX = endGameX;
             sgX = startGameX;
             x = PlayerParams.PosX = (int)(actParams.StartX * Core.ScaleX);
@@ -67,7 +67,7 @@ namespace Calleza
             Jumping = new List<Texture2D>();
             Falling = new List<Texture2D>();
             CreateObjects();
-            currnetImage = Stand;
+            currentImage = Stand;
             y = PlayerParams.PosY = GetHeight(x);
         }
 
@@ -109,11 +109,11 @@ namespace Calleza
         /// <summary>
         /// Movement and collision run here rather than in Update, so speed is per drawn frame.
         /// </summary>
-        public void Draw(SpriteBatch sprintBatch)
+        public void Draw(SpriteBatch spriteBatch)
         {
             // Stand is the default picture; it stays when the game has not started or the actor is
             // on a stand.
-            currnetImage = Stand;
+            currentImage = Stand;
 
             if (firstTime)
             {
@@ -157,7 +157,7 @@ namespace Calleza
                         // A dropped player falls at twice the vertical speed and fails the level
                         // at 99% of the screen height.
                         y += (int)(actParams.VerticalSpeed * 2 * Core.ScaleY);
-                        currnetImage = Falling[fallCurPos];
+                        currentImage = Falling[fallCurPos];
 
                         if (y > 0.99 * Core.DeviceY)
                         {
@@ -171,14 +171,14 @@ namespace Calleza
                     else
                     {
 
-                        currnetImage = Running[curPos];
+                        currentImage = Running[curPos];
                         // The ground height is sampled under the middle of the sprite, not its
                         // left edge.
-                        int top = GetHeight(x + (int)(currnetImage.Width * Core.ScaleX * actParams.MutiplicationFactor / 2));
+                        int top = GetHeight(x + (int)(currentImage.Width * Core.ScaleX * actParams.MutiplicationFactor / 2));
                         if (tapEnable && isStarted)
                         {
                             // A jump rises for tapScope frames, then glides down at half speed for
-                            // another fallScore frames before control returns to the ground logic.
+                            // another fallScope frames before control returns to the ground logic.
                             if (!fallAfterJump)
                             {
                                 // Rising stops just below the top 1.5% of the screen, but the jump
@@ -192,17 +192,17 @@ namespace Calleza
                             }
                             else
                             {
-                                y += (int)(actParams.VerticalSpeed * Core.ScaleY / 2); ;
+                                y += (int)(actParams.VerticalSpeed * Core.ScaleY / 2);
                                 x += (int)(actParams.Speed * Core.ScaleX);
-                                fallScore--;
+                                fallScope--;
                             }
-                            currnetImage = Jumping[jumpCurPos];
+                            currentImage = Jumping[jumpCurPos];
 
                             if (tapScope == 0)
                             {
                                 fallAfterJump = true;
                             }
-                            if (fallScore == 0)
+                            if (fallScope == 0)
                             {
                                 tapEnable = false;
                             }
@@ -238,18 +238,18 @@ namespace Calleza
                                 // Without ground, the actor falls slowly if the next platform is
                                 // reachable, otherwise fast; at the bottom limit X is reset to 0.
                                 GetNearestPlatform();
-                                if (GetNearestPlatformDist())
+                                if (IsNearestPlatformReachable())
                                 {
                                     if (!tapEnable)
                                     {
                                         y += (int)(actParams.VerticalSpeed * Core.ScaleY);
-                                        currnetImage = Falling[fallCurPos];
+                                        currentImage = Falling[fallCurPos];
                                     }
 
                                 }
                                 else
                                 {
-                                    currnetImage = Falling[fallCurPos];
+                                    currentImage = Falling[fallCurPos];
                                     if (y < (int)(Core.DeviceY - (Core.DeviceY * 0.15)))
                                     {
                                         y += (int)(actParams.VerticalSpeed * Core.ScaleY) * 2;
@@ -293,7 +293,7 @@ namespace Calleza
                         // Drop happens when a platform lies behind, nothing is under the scaled
                         // middle, and a next platform's top is above the player's feet. This
                         // reads the previous frame's PosY and Height.
-                        if (nearestPlatformLeft != null && nearestPlatformRight != null && GetHeight(x + (int)(currnetImage.Width * Core.ScaleX * actParams.MutiplicationFactor / 2)) == 0 && (int)(nearestPlatformRight.StartY * Core.ScaleY) < (this.PlayerParams.PosY + this.PlayerParams.Height))
+                        if (nearestPlatformLeft != null && nearestPlatformRight != null && GetHeight(x + (int)(currentImage.Width * Core.ScaleX * actParams.MutiplicationFactor / 2)) == 0 && (int)(nearestPlatformRight.StartY * Core.ScaleY) < (this.PlayerParams.PosY + this.PlayerParams.Height))
                         {
                             playerDropped = true;
                         }
@@ -331,35 +331,35 @@ namespace Calleza
             // the last Draw.
             PlayerParams.PosX = x;
             PlayerParams.PosY = y;
-            PlayerParams.Width = (int)(currnetImage.Width * actParams.MutiplicationFactor * Core.ScaleX);
-            PlayerParams.Height = (int)(currnetImage.Height * actParams.MutiplicationFactor * Core.ScaleY);
-            sprintBatch.Draw(currnetImage, new Rectangle(PlayerParams.PosX, PlayerParams.PosY, (int)(currnetImage.Width * actParams.MutiplicationFactor * Core.ScaleX), (int)(currnetImage.Height * (Core.ScaleY) * actParams.MutiplicationFactor)), Color.White);
+            PlayerParams.Width = (int)(currentImage.Width * actParams.MutiplicationFactor * Core.ScaleX);
+            PlayerParams.Height = (int)(currentImage.Height * actParams.MutiplicationFactor * Core.ScaleY);
+            spriteBatch.Draw(currentImage, new Rectangle(PlayerParams.PosX, PlayerParams.PosY, (int)(currentImage.Width * actParams.MutiplicationFactor * Core.ScaleX), (int)(currentImage.Height * (Core.ScaleY) * actParams.MutiplicationFactor)), Color.White);
         }
 
         /// <summary>
         /// A tap jumps for TapScope frames, a finished drag for twice that; a new gesture is
         /// ignored while a jump runs.
         /// </summary>
-        public void Update(GestureType isTap)
+        public void Update(GestureType gesture)
         {
 
-            if (isTap == GestureType.Tap)
+            if (gesture == GestureType.Tap)
             {
                 startGame = true;
                 if (!tapEnable)
                 {
                     tapEnable = true;
-                    tapScope = fallScore = actParams.TapScope;
+                    tapScope = fallScope = actParams.TapScope;
                     fallAfterJump = false;
                 }
             }
-            else if (isTap == GestureType.DragComplete)
+            else if (gesture == GestureType.DragComplete)
             {
                 startGame=true;
                 if (!tapEnable)
                 {
                     tapEnable = true;
-                    tapScope = fallScore = actParams.TapScope*2;
+                    tapScope = fallScope = actParams.TapScope*2;
                     fallAfterJump = false;
                 }
             }
@@ -374,23 +374,23 @@ namespace Calleza
         {
             int height = 0;
 
-            foreach (PlatformParams platfrom_iterator in platParams)
+            foreach (PlatformParams platform_iterator in platParams)
             {
-                if ((x + (currnetImage.Width * Core.ScaleX * actParams.MutiplicationFactor) >= (int)(platfrom_iterator.StartX * Core.ScaleX))
-                    && (x - ((currnetImage.Width * Core.ScaleX * actParams.MutiplicationFactor) / 2) <= (int)((platfrom_iterator.StartX + platfrom_iterator.Width) * Core.ScaleX)))
+                if ((x + (currentImage.Width * Core.ScaleX * actParams.MutiplicationFactor) >= (int)(platform_iterator.StartX * Core.ScaleX))
+                    && (x - ((currentImage.Width * Core.ScaleX * actParams.MutiplicationFactor) / 2) <= (int)((platform_iterator.StartX + platform_iterator.Width) * Core.ScaleX)))
                 {
                     // the below multiply factor tells how much we need to elevate the player above the ground.
                     // i.e. we could have placed the player exact on the ground, but placing a multiplied height gives us the possibility to add effects to spawn from underground.
-                    height = (int)(platfrom_iterator.StartY * Core.ScaleY) - (int)(Core.ScaleY * currnetImage.Height * actParams.MutiplicationFactor * index);
+                    height = (int)(platform_iterator.StartY * Core.ScaleY) - (int)(Core.ScaleY * currentImage.Height * actParams.MutiplicationFactor * elevationFactor);
                 }
             }
 
             return height;
         }
 
-        bool GetNearestPlatformDist()
+        bool IsNearestPlatformReachable()
         {
-            bool isFinite = true;
+            bool isReachable = true;
             PlatformParams plat = GetNearestPlatform();
             //nothing ahead
             if (plat == null)
@@ -403,10 +403,10 @@ namespace Calleza
             {
                 if ((PlayerParams.PosY + (PlayerParams.Height / 2)) > (int)(plat.StartY * Core.ScaleY))
                 {
-                    isFinite = false;
+                    isReachable = false;
                 }
             }
-            return isFinite;
+            return isReachable;
         }
 
         /// <summary>
@@ -440,7 +440,7 @@ namespace Calleza
         GameReactiveAssets GetHit()
         {
             GameReactiveAssets asset = null;
-            if (ObstacleParams == null)
+            if (Obstacles == null)
             {
                 return asset;
             }
@@ -452,7 +452,7 @@ namespace Calleza
             actorRec.Width = (int)(PlayerParams.Width - (0.3 * PlayerParams.Width));
             actorRec.Height = (int)(PlayerParams.Height - (0.3 * PlayerParams.Height));
 
-            foreach(GameReactiveAssets asset_it in ObstacleParams)
+            foreach(GameReactiveAssets asset_it in Obstacles)
             {
                 Rectangle rect = new Rectangle();
                 rect.X = asset_it.CurrentX;
@@ -542,7 +542,7 @@ namespace Calleza
         /// </summary>
         public bool IsPlayerOnPlatform()
         {
-            bool isOnPlatfrom = false;
+            bool isOnPlatform = false;
             int posY = 0;
             foreach (PlatformParams plat_it in platParams)
             {
@@ -551,16 +551,16 @@ namespace Calleza
                 {
                     // the below multiply factor tells how much we need to elevate the player above the ground.
                     // i.e. we could have placed the player exact on the ground, but placing a multiplied height gives us the possibility to add effects to spawn from underground.
-                    posY = (int)(plat_it.StartY * Core.ScaleY) - (PlayerParams.Height * index);
+                    posY = (int)(plat_it.StartY * Core.ScaleY) - (PlayerParams.Height * elevationFactor);
                 }
             }
 
             if (posY == PlayerParams.PosY)
             {
-                isOnPlatfrom = true;
+                isOnPlatform = true;
             }
 
-            return isOnPlatfrom;
+            return isOnPlatform;
         }
 
     }

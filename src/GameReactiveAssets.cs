@@ -53,10 +53,10 @@ namespace Calleza
 		/// Textures load through the level's content manager, so Level.UnloadContent releases them
 		/// together.
 		/// </summary>
-		public GameReactiveAssets(Obstacle obstacle,LevelContentManager contentManger)
+		public GameReactiveAssets(Obstacle obstacle,LevelContentManager contentManager)
 		{
 			ObParams = obstacle;
-			Content = contentManger;
+			Content = contentManager;
             InvisibleInitiated = false;
 			CurrentX = (int)(ObParams.StartX * Core.ScaleX);
 			CurrentY = (int)(ObParams.StartY * Core.ScaleY);
