@@ -439,10 +439,9 @@ namespace Calleza
 
         GameReactiveAssets GetHit()
         {
-            GameReactiveAssets asset = null;
             if (Obstacles == null)
             {
-                return asset;
+                return null;
             }
             // Both boxes are cut by 30% from the right and bottom, so only clear overlap counts as
             // a hit.
@@ -467,7 +466,7 @@ namespace Calleza
 
             }
 
-            return asset;
+            return null;
         }
 
 
