@@ -85,11 +85,9 @@ namespace admobDemo
             AdView bannerAd = new AdView(con);
             bannerAd.AdSize = adsize;
             bannerAd.AdUnitId = UnitID;
-            // The cast reaches the View positioning calls; the banner starts at the top-left of
-            // its parent, and the parent layout places it.
-            Android.Views.View adv = (Android.Views.View)bannerAd;
-            adv.SetX(0);
-            adv.SetY(0);
+            // The banner starts at the top-left of its parent, and the parent layout places it.
+            bannerAd.SetX(0);
+            bannerAd.SetY(0);
             return bannerAd;
         }
         /// <summary>
