@@ -24,8 +24,8 @@ namespace Calleza
     public class Menu
     {
         /// <summary>
-        /// One past the highest level with a saved score. Every level up to and including this
-        /// number counts as unlocked.
+        /// One past the highest level with a saved score, at most the last level. Every level up
+        /// to and including this number counts as unlocked.
         /// </summary>
         int levelsToPlay;
         float sX, sY, adY;
@@ -96,6 +96,11 @@ namespace Calleza
             if (core.Levels != null)
             {
                 totLevels = core.Levels.Count;
+            }
+            // No slot past the last level counts as unlocked.
+            if (levelsToPlay > totLevels)
+            {
+                levelsToPlay = totLevels;
             }
             sX = scaleX;
             sY = scaleY;
@@ -327,9 +332,9 @@ namespace Calleza
                             // If nothing is subscribed, the tap on a level is ignored.
                             if (SelectedLevelEvent != null)
                             {
-                                // Locked levels and empty slots are ignored. A tap raises the
-                                // event only for levels up to levelsToPlay and totLevels.
-                                if (((menuIndex * 5) + 1) <= levelsToPlay && ((menuIndex * 5) + 1) <= totLevels)
+                                // Locked levels are ignored. A tap raises the event only for
+                                // levels up to levelsToPlay.
+                                if (((menuIndex * 5) + 1) <= levelsToPlay)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 1);
                                 }
@@ -342,7 +347,7 @@ namespace Calleza
                         {
                             if (SelectedLevelEvent != null)
                             {
-                                if (((menuIndex * 5) + 2) <= levelsToPlay && ((menuIndex * 5) + 2) <= totLevels)
+                                if (((menuIndex * 5) + 2) <= levelsToPlay)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 2);
                                 }
@@ -355,7 +360,7 @@ namespace Calleza
                         {
                             if (SelectedLevelEvent != null)
                             {
-                                if (((menuIndex * 5) + 3) <= levelsToPlay && ((menuIndex * 5) + 3) <= totLevels)
+                                if (((menuIndex * 5) + 3) <= levelsToPlay)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 3);
                                 }
@@ -368,7 +373,7 @@ namespace Calleza
                         {
                             if (SelectedLevelEvent != null)
                             {
-                                if (((menuIndex * 5) + 4) <= levelsToPlay && ((menuIndex * 5) + 4) <= totLevels)
+                                if (((menuIndex * 5) + 4) <= levelsToPlay)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 4);
                                 }
@@ -381,7 +386,7 @@ namespace Calleza
                         {
                             if (SelectedLevelEvent != null)
                             {
-                                if (((menuIndex * 5) + 5) <= levelsToPlay && ((menuIndex * 5) + 5) <= totLevels)
+                                if (((menuIndex * 5) + 5) <= levelsToPlay)
                                 {
                                     SelectedLevelEvent((menuIndex * 5) + 5);
                                 }
